@@ -1,0 +1,7 @@
+namespace IXVEVO.CommonTools.CSI
+{
+    public enum LogCat
+    {
+        Install
+    }
+}

@@ -1,0 +1,9 @@
+namespace IXVEVO.CommonTypes.CSI
+{
+    public interface IUserInterface
+    {
+        string Name { get; }
+
+        int Start();
+    }
+}

@@ -1,0 +1,10 @@
+namespace IXVEVO.CommonTypes.CSI
+{
+    public enum ReturnStatusType
+    {
+        NotStarted,
+        InProgress,
+        Success,
+        InvalidArguments
+    }
+}

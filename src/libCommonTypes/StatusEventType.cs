@@ -1,0 +1,10 @@
+namespace IXVEVO.CommonTypes.CSI
+{
+    public enum StatusEventType
+    {
+        SystemChecks,
+        PrepareToInstall,
+        NetworkDeviceDiscovery,
+        Install
+    }
+}
