@@ -182,9 +182,7 @@ namespace IXVEVO.UserInterface_Silent.CSI
         {
             m_logger.LogInfo("Starting Uninstall", LogCat.Install);
 
-            ReturnStatusType status = m_installManager.Uninstall(false);
-
-            return status;
+            return m_installManager.Uninstall(false);
         }
 
         // #1
@@ -212,8 +210,7 @@ namespace IXVEVO.UserInterface_Silent.CSI
             m_installManager.StatusEvent -= new EventHandler(this.StatusEventReceiver);
             m_installManager.SystemChecksComplete -= new EventHandler(this.CompleteEventReceiver);
 
-            ReturnStatusType status = m_systemCheckComplete;
-            return status;
+            return m_systemCheckComplete;
         }
 
         // #2
@@ -241,8 +238,7 @@ namespace IXVEVO.UserInterface_Silent.CSI
             m_installManager.StatusEvent -= new EventHandler(this.StatusEventReceiver);
             m_installManager.PrepareToInstallComplete -= new EventHandler(this.CompleteEventReceiver);
 
-            ReturnStatusType status = m_prepareToInstall;
-            return status;
+            return m_prepareToInstall;
         }
 
         // #4
@@ -319,8 +315,7 @@ namespace IXVEVO.UserInterface_Silent.CSI
             m_installManager.StatusEvent -= new EventHandler(this.StatusEventReceiver);
             m_installManager.NetworkDeviceDiscoveryComplete -= new EventHandler(this.CompleteEventReceiver);
 
-            status = m_networkDiscoveryComplete;
-            return status;
+            return m_networkDiscoveryComplete;
         }
         // #5
         public ReturnStatusType RunInstall(Installer_NetworkPrinter networkPrinter)
@@ -347,8 +342,7 @@ namespace IXVEVO.UserInterface_Silent.CSI
             m_installManager.StatusEvent -= new EventHandler(this.StatusEventReceiver);
             m_installManager.InstallComplete -= new EventHandler(this.CompleteEventReceiver);
 
-            ReturnStatusType status = m_install;
-            return status;
+            return m_install;
         }
         // #6 
         public ReturnStatusType RunFinishInstall()
